@@ -1,0 +1,28 @@
+namespace galdeVel {
+    public partial class getJobList {
+
+        /// <summary>
+        /// Profile property.
+        /// </summary>
+        /// <remarks>
+        /// Auto-generated property.
+        /// </remarks>
+        protected global::System.Web.Profile.DefaultProfile Profile {
+            get {
+                return ((global::System.Web.Profile.DefaultProfile)(this.Context.Profile));
+            }
+        }
+        
+        /// <summary>
+        /// ApplicationInstance property.
+        /// </summary>
+        /// <remarks>
+        /// Auto-generated property.
+        /// </remarks>
+        protected global::ASP.global_asax ApplicationInstance {
+            get {
+                return ((global::ASP.global_asax)(this.Context.ApplicationInstance));
+            }
+        }
+    }
+}

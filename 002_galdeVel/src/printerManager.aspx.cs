@@ -1,0 +1,132 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using KCPSERVERLib;
+
+namespace galdeVel
+{
+	public class printerManager : System.Web.UI.Page
+	{
+    
+	#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+		}
+		#endregion
+
+        protected System.Web.Profile.DefaultProfile Profile
+        {
+            get { return (System.Web.Profile.DefaultProfile)Context.Profile; }
+        }
+
+        protected ASP.global_asax ApplicationInstance
+        {
+            get { return (ASP.global_asax)Context.ApplicationInstance; }
+        }
+      	protected void Page_Load(object sender, System.EventArgs e)
+		{
+            Config cf = new Config();
+            checkService serse = new checkService();
+            if (serse.IsServerStart() != true)
+            {
+                string mystr2 = "status=" + cf.SERVER_NOT_START;
+                Response.Write(mystr2);
+                return;
+            }
+
+            uint id;
+            string action;
+            try
+            {
+               
+                id = UInt32.Parse(Page.Request.QueryString["id"]);
+                action = Page.Request.QueryString["action"];
+            }
+            catch
+            {
+                string mystr2 = "status=" + cf.UNKNOWN;
+                Response.Write(mystr2);
+                return;
+            }
+
+            uint ls;
+            string mystr,value;
+             KCPSERVERLib.PrinterMClass printerInfo=new KCPSERVERLib.PrinterMClass();
+            ls = cf.SERVER_VALID_ACTION;
+            try
+            {
+                if (action == "devicestatus")
+                {
+
+                    ls = printerInfo.GetDeviceStatus(out value);
+                    mystr = "status=" + ls + "&value=" + value;
+                    Response.Write(mystr);
+                }
+                else if (action == "deviceinfo")
+                {
+                    ls = printerInfo.GetDeviceInfo(out value);
+                    mystr = "status=" + ls + "&value=" + value;
+                    Response.Write(mystr);
+                }
+                else if (action == "paperprofile")
+                {
+                    ls = printerInfo.GetPaperProfile(out value);
+                    mystr = "status=" + ls + "&value=" + value;
+                    Response.Write(mystr);
+                }
+                else if (action == "resetprinter")
+                {
+                    int cmdcode = 1;
+                    ls = printerInfo.SendDeviceCommand(cmdcode);
+                    mystr = "status=" + ls;
+                    Response.Write(mystr);
+                }
+                else if (action == "testpage")
+                {
+                    int cmdcode = 2;
+                    ls = printerInfo.SendDeviceCommand(cmdcode);
+                    mystr = "status=" + ls;
+                    Response.Write(mystr);
+                }
+                else if (action == "testfont")
+                {
+                    int cmdcode = 3;
+                    ls = printerInfo.SendDeviceCommand(cmdcode);
+                    mystr = "status=" + ls;
+                    Response.Write(mystr);
+                }
+                else if (action == "setenginecalibration")
+                {
+                    int cmdcode = 4;
+                    ls = printerInfo.SendDeviceCommand(cmdcode);
+                    mystr = "status=" + ls;
+                    Response.Write(mystr);
+                }
+            }
+            catch
+            {
+                ls = cf.SERVER_INVALID_ACTION;
+                Response.Write("status=" + ls);
+               
+            }
+		}
+
+	}
+}
