@@ -280,7 +280,7 @@ namespace galdeVel {
                                         + '-'
                                         + System.DateTime.Now.Month.ToString()
                                         + '-'
-                                        + System.DateTime.Now.DayOfWeek.ToString()
+                                        + System.DateTime.Now.Day.ToString()
                                         + 'T'
                                         + System.DateTime.Now.ToLongTimeString().Replace(':', '-');
 

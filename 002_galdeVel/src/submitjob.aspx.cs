@@ -296,8 +296,8 @@ namespace galdeVel {
             try
             {
                 string root = System.IO.Path.GetFullPath(uploadDir);
-                if (!root.EndsWith("\\"))
-                    root += "\\";
+                if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                    root += System.IO.Path.DirectorySeparatorChar;
                 return System.IO.Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch
