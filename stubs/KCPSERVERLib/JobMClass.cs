@@ -466,7 +466,8 @@ namespace KCPSERVERLib
             {
                 uint result;
                 Job job = Previewed(queue, jobId, out result);
-                path = job == null ? "" : Placeholder(job, job.Page, job.Sep, "");
+                // The page writes this path as it is: it is given from the data folder on.
+                path = job == null ? "" : "JobData/" + Placeholder(job, job.Page, job.Sep, "");
                 return result;
             }
         }
