@@ -92,7 +92,8 @@ namespace galdeVel.Tests
                 Assert.Contains("ReturnCode=\"0\"", answer);
                 Assert.Contains("refID=\"c7\"", answer);
                 Assert.Contains(Jobs(0), l => l.EndsWith(";order.jdf;Waiting"));
-                Assert.Contains(Directory.GetFiles(Path.Combine(s.DataDir, "Jmf")), f => File.ReadAllText(f).Contains("order.jdf"));
+                Assert.Contains(Directory.GetFiles(Path.Combine(s.DataDir, "Jmf")), f => File.ReadAllText(f).Contains("order.jdf")
+                    && Path.GetFileName(f).StartsWith(DateTime.Now.ToString("yyyy-M-d") + "T"));
             }
             finally
             {
