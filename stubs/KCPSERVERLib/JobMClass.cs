@@ -30,7 +30,7 @@ namespace KCPSERVERLib
 
         public string About(uint queue)
         {
-            return "ID=" + Id + "\nName=" + Name + "\nFile=" + File + "\nQueue=" + queue
+            return "ID=" + Id + "\nName=" + Name + "\nFile=" + File + "\nTemplate=" + Server.Value(Template, "Name") + "\nQueue=" + queue
                 + "\nState=" + (Held ? "Held" : "Waiting") + "\n" + Options + Replaced;
         }
     }
@@ -413,7 +413,7 @@ namespace KCPSERVERLib
         // Writes the placeholder of a page and separation; gives its path below JobData.
         private static string Placeholder(Job job, uint page, uint sep, string suffix)
         {
-            string dir = Server.Folder("JobData\\" + job.Id);
+            string dir = Server.Folder(Path.Combine("JobData", job.Id.ToString()));
             string name = page + "_" + sep + suffix + ".png";
             System.IO.File.WriteAllBytes(Path.Combine(dir, name), placeholder);
             return job.Id + "/" + name;
