@@ -54,7 +54,10 @@ namespace galdeVel.Tests
             s.Get("galdeVel/templateManager.aspx?action=addtpl&id=1&value=Name%3Dwp");
             Assert.Contains("<option value=\"wp\">wp</option>", s.Get(page));
             Assert.Contains("Succeed to submit job to server.", PostForm(page, page + ".pdf", "1"));
-            Assert.Contains(Jobs(0), l => l.EndsWith(";" + page + ".pdf;Held"));
+            Assert.Contains("Succeed to submit job to server.", PostForm(page, page + ".pdf", "1"));
+            string[] files = Jobs(0).Where(l => l.EndsWith(";" + page + ".pdf;Held")).Select(l => Regex.Match(
+                s.Get("galdeVel/jobManager.aspx?id=1&queueid=0&action=about&jobid=" + l.Split(';')[0]), "\nFile=([^\n]*)").Groups[1].Value).ToArray();
+            Assert.Equal(2, files.Distinct().Count());
             Assert.Contains("Browse & Select a file to print first..", PostForm(page, null, "1"));
         }
 
@@ -76,6 +79,8 @@ namespace galdeVel.Tests
             {
                 Assert.Contains("ReturnCode=\"0\"", post());
                 Assert.Contains(Jobs(0), l => l.EndsWith(";j001.jdf;Waiting"));
+                jmf = jmf.Replace("http://host.invalid/q/j001.jdf", "");
+                Assert.Contains("ReturnCode=\"1\"", post());
             }
             finally
             {
@@ -99,6 +104,7 @@ namespace galdeVel.Tests
             Assert.Equal("status=0", s.Get(q + "delete&value=" + a + "," + b));
             Assert.DoesNotContain(Jobs(0), l => l.StartsWith(a + ";") || l.StartsWith(b + ";"));
             Assert.Equal("status=3", s.Get(q + "about"));
+            Assert.Equal("status=4294901893&value=", s.Get("galdeVel/getJobList.aspx?id=1&queueid=2"));
         }
 
         [Fact]

@@ -94,6 +94,8 @@ namespace galdeVel.Tests
                 Assert.Contains(Jobs(0), l => l.EndsWith(";order.jdf;Waiting"));
                 Assert.Contains(Directory.GetFiles(Path.Combine(s.DataDir, "Jmf")), f => File.ReadAllText(f).Contains("order.jdf")
                     && Path.GetFileName(f).StartsWith(DateTime.Now.ToString("yyyy-M-d") + "T"));
+                jmf = jmf.Replace("http://host.invalid/q/order.jdf", "");
+                Assert.Contains("ReturnCode=\"1\"", post());
             }
             finally
             {
@@ -122,6 +124,7 @@ namespace galdeVel.Tests
             Assert.Equal("status=4294901891", s.Get("jobManager.aspx?action=delete&id=1&queueid=0&value=" + a));
             Assert.Equal("status=0", s.Get("jobManager.aspx?action=deleteall&id=1&queueid=0"));
             Assert.Empty(Jobs(0));
+            Assert.Equal("status=4294901893&value=", s.Get("getJobList.aspx?id=1&queueid=2"));
         }
 
         [Fact]

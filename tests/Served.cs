@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -46,6 +47,12 @@ namespace galdeVel.Tests
         public string Post(string path, HttpContent content)
         {
             return Client.PostAsync(path, content).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        // Posts one form field, as a client sends a password.
+        public string PostField(string path, string name, string value)
+        {
+            return Post(path, new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>(name, value) }));
         }
 
         // Runs the action while the data folder is gone: the print server counts as stopped.

@@ -15,9 +15,10 @@ namespace galdeVel.Tests
         [Fact]
         public void LoginGivesASessionForTheRightPasswordOnly()
         {
-            Assert.Equal("status=0", s.Get("userManage.aspx?action=adduser&username=ann&password=pw&groupid=1&id=1"));
-            Assert.Matches("^status=0&id=[1-9][0-9]*$", s.Get("login.aspx?username=ann&password=pw"));
-            Assert.Equal("status=4294901889&id=0", s.Get("login.aspx?username=ann&password=wrong"));
+            Assert.Equal("status=0", s.PostField("userManage.aspx?action=adduser&username=ann&groupid=1&id=1", "password", "pw"));
+            Assert.Matches("^status=0&id=[1-9][0-9]*$", s.PostField("login.aspx?username=ann", "password", "pw"));
+            Assert.Equal("status=4294901889&id=0", s.PostField("login.aspx?username=ann", "password", "wrong"));
+            Assert.Equal("status=4294901889&id=0", s.Get("login.aspx?username=ann&password=pw"));
         }
 
         [Fact]
@@ -30,10 +31,10 @@ namespace galdeVel.Tests
         [Fact]
         public void UsersAreAddedEditedListedAndDeleted()
         {
-            Assert.Equal("status=0", s.Get("userManage.aspx?action=adduser&username=bob&password=b1&groupid=2&id=1"));
-            Assert.Equal("status=4294901892", s.Get("userManage.aspx?action=adduser&username=bob&password=b1&groupid=2&id=1"));
-            Assert.Equal("status=0", s.Get("userManage.aspx?action=adduser&username=root&password=r&groupid=0&id=1"));
-            Assert.Equal("status=0", s.Get("userManage.aspx?action=edit_user&username=bob&newname=bobby&newpassword=b2&newgroup=1&groupid=0&id=1"));
+            Assert.Equal("status=0", s.PostField("userManage.aspx?action=adduser&username=bob&groupid=2&id=1", "password", "b1"));
+            Assert.Equal("status=4294901892", s.PostField("userManage.aspx?action=adduser&username=bob&groupid=2&id=1", "password", "b1"));
+            Assert.Equal("status=0", s.PostField("userManage.aspx?action=adduser&username=root&groupid=0&id=1", "password", "r"));
+            Assert.Equal("status=0", s.PostField("userManage.aspx?action=edit_user&username=bob&newname=bobby&newgroup=1&groupid=0&id=1", "newpassword", "b2"));
             string list = s.Get("getUserlist.aspx?id=1");
             Assert.StartsWith("status=0&value=[Administraotrs]\n", list);
             Assert.Contains("=root;r\n", list);

@@ -60,7 +60,7 @@ public partial class WebPrint : System.Web.UI.Page
         }
 
 
-        if (DropDownList_HoldWait.SelectedValue == null  || DropDownList_Template == null)
+        if (DropDownList_HoldWait.SelectedValue == null  || DropDownList_Template.SelectedItem == null)
         {            
             return;
         }
@@ -121,10 +121,10 @@ public partial class WebPrint : System.Web.UI.Page
 
         holdwait = Int32.Parse(DropDownList_HoldWait.SelectedValue);
 
-        //srcuyser id + origin file mane
+        //srcuyser id + a unique id + origin file mane
         string filename = FileUpload1.FileName;
 
-        string uploadfilename = srcUserid + filename;
+        string uploadfilename = srcUserid + Guid.NewGuid().ToString("N") + filename;
 
         string savepath = w_datadir + "\\Upload\\" + uploadfilename;
 
@@ -132,6 +132,10 @@ public partial class WebPrint : System.Web.UI.Page
         try
         {
             status = tmc.GetTemplate(DropDownList_Template.SelectedValue, out selected_template);
+            if (status != cfg.SERVER_VALID_ACTION)
+            {
+                return false;
+            }
         }
         catch
         { 

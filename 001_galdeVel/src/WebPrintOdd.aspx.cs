@@ -62,7 +62,7 @@ public partial class WebPrintOdd : System.Web.UI.Page
         }
 
 
-        if (DropDownList_HoldWait.SelectedValue == null  || DropDownList_Template == null)
+        if (DropDownList_HoldWait.SelectedValue == null  || DropDownList_Template.SelectedItem == null)
         {            
             return;
         }
@@ -124,10 +124,10 @@ public partial class WebPrintOdd : System.Web.UI.Page
 
         holdwait = Int32.Parse(DropDownList_HoldWait.SelectedValue);
 
-        //srcuyser id + origin file mane
+        //srcuyser id + a unique id + origin file mane
         string filename = FileUpload1.FileName;
 
-        string uploadfilename = srcUserid + filename;
+        string uploadfilename = srcUserid + Guid.NewGuid().ToString("N") + filename;
 
         string savepath = w_datadir + "\\Upload\\" + uploadfilename;
 
@@ -136,6 +136,10 @@ public partial class WebPrintOdd : System.Web.UI.Page
         {
             status = tmc.GetTemplate(DropDownList_Template.SelectedValue, out selected_template);
 
+            if (status != cfg.SERVER_VALID_ACTION)
+            {
+                return false;
+            }
         }
         catch
         {

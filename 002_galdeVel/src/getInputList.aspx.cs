@@ -53,7 +53,7 @@ namespace galdeVel
             ls = cf.SERVER_VALID_ACTION;
             try
             {
-                ucm.GetUnitList(out getUnitList);
+                ls = ucm.GetUnitList(out getUnitList);
             }
             catch
             {

@@ -67,7 +67,7 @@ namespace galdeVel {
 
                         try
                         {
-                            job.GetJobList(nID,queueid,out sRtnString);
+                            rtnCode = job.GetJobList(nID,queueid,out sRtnString);
                         }
                         catch
                         {

@@ -146,9 +146,9 @@ namespace galdeVel {
                 
                 KCPSERVERLib.JobMClass jobManager = new KCPSERVERLib.JobMClass();
                 
-                jobManager.SubmitJdfJob(attrib_url.Value);
+                uint rtnCode = jobManager.SubmitJdfJob(attrib_url.Value);
                 
-                this.ErrorResponse(s_Xmlns, "0", attrib_ref.Value);
+                this.ErrorResponse(s_Xmlns, rtnCode == 0 ? "0" : "1", attrib_ref.Value);
 
                 this.SaveJmf();
             }
@@ -282,26 +282,33 @@ namespace galdeVel {
                                         + '-'
                                         + System.DateTime.Now.Day.ToString()
                                         + 'T'
-                                        + System.DateTime.Now.ToLongTimeString().Replace(':', '-');
+                                        + System.DateTime.Now.ToLongTimeString().Replace(':', '-')
+                                        + '.'
+                                        + (System.DateTime.Now.Ticks % 10000000).ToString("D7");
 
             string FilePath = Path + '\\' + TimeCode;
 
 
             System.IO.FileStream stream = new System.IO.FileStream(FilePath, System.IO.FileMode.Create);
 
-            int length = (int)Request.InputStream.Length;
-            byte[] buffer = new byte[length];
-
-            if (Request.InputStream.Position != 0)
+            try
             {
-                Request.InputStream.Position = 0;
+                int length = (int)Request.InputStream.Length;
+                byte[] buffer = new byte[length];
+
+                if (Request.InputStream.Position != 0)
+                {
+                    Request.InputStream.Position = 0;
+                }
+
+                Request.InputStream.Read(buffer, 0, length);
+
+                stream.Write(buffer, 0, length);
             }
-
-            Request.InputStream.Read(buffer, 0, length);
-
-            stream.Write(buffer, 0, length);
-
-            stream.Close();
+            finally
+            {
+                stream.Close();
+            }
 
 
         }

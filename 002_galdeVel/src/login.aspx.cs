@@ -72,7 +72,7 @@ namespace galdeVel
       	protected void Page_Load(object sender, System.EventArgs e)
 		{
             string username = Page.Request.QueryString["username"];		
-            string mypassword = Page.Request.QueryString["password"];
+            string mypassword = Page.Request.Form["password"];
             if (mypassword == null)
                 mypassword = "";
             loginin(username, mypassword);

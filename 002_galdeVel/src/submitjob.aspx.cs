@@ -30,7 +30,7 @@ namespace galdeVel {
 
             System.IO.Stream inStream;
             
-            System.IO.Stream outStream;
+            System.IO.Stream outStream = null;
             
             uint nid;
             
@@ -213,6 +213,8 @@ namespace galdeVel {
                 catch
                 {
                     rtnCode = info.SERVER_INVALID_ACTION;
+                    if (outStream != null)
+                        outStream.Close();
 
                 }
 

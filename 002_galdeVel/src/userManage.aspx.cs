@@ -79,7 +79,7 @@ namespace galdeVel
             }
             if (action == "adduser")
             {
-                string userpwd = Request.QueryString["password"];
+                string userpwd = Request.Form["password"];
                 if (userpwd == null)
                     userpwd = "";
                 try
@@ -99,7 +99,7 @@ namespace galdeVel
             else if (action == "edit_user")
             {
                 string newname = Request.QueryString["newname"];
-                string newpassword = Request.QueryString["newpassword"];
+                string newpassword = Request.Form["newpassword"];
                 uint newgroup;
                 
                 if (newpassword == null)

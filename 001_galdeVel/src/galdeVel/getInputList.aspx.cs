@@ -44,7 +44,7 @@ public partial class getInputList : System.Web.UI.Page
 		ulRc = c.SERVER_VALID_ACTION;
 		try
 		{
-			um.GetUnitList( out strInput );
+			ulRc = um.GetUnitList( out strInput );
 		}
 		catch
 		{

@@ -58,7 +58,7 @@ namespace galdeVel
 
             try
             {
-                obj.GetJobList(deviceInstance, queueid, out value);
+                status = obj.GetJobList(deviceInstance, queueid, out value);
             }
             catch
             {

@@ -122,9 +122,9 @@ namespace galdeVel
             //check jdf job
             JobMClass jm = new JobMClass();
             
-            jm.SubmitJdfJob(url_node.Value);
+            uint rc = jm.SubmitJdfJob(url_node.Value);
 
-            DefaultResponse(s_Xmlns, "0", refnode.Value);
+            DefaultResponse(s_Xmlns, rc == 0 ? "0" : "1", refnode.Value);
             SaveJmf();
 
         }
@@ -231,11 +231,11 @@ namespace galdeVel
             {
 
                 char[] splitchar = { '.', '-' };
-                string[] splitString = timestamp.Split(splitchar);
+                string[] splitString = timestamp.Substring(length).Split(splitchar);
                 if (splitString.Length == 3)
                 {
                     StringBuilder NewTimeString = new StringBuilder();
-                    NewTimeString.Append(splitString[0]);
+                    NewTimeString.Append(timestamp.Substring(0, length) + splitString[0]);
                     NewTimeString.Append('-');
                     NewTimeString.Append( splitString[2] );
                     return NewTimeString.ToString();
@@ -273,20 +273,28 @@ namespace galdeVel
                                 '-' +
                                 DateTime.Now.Day.ToString() +
                                 'T' +
-                                DateTime.Now.ToLongTimeString().Replace(':', '-');
+                                DateTime.Now.ToLongTimeString().Replace(':', '-') +
+                                '.' +
+                                (DateTime.Now.Ticks % 10000000).ToString("D7");
 
                 string s_FileName = dir + '\\' + s_Time;
 
                 System.IO.FileStream fs = new System.IO.FileStream(s_FileName, System.IO.FileMode.Create);
-                int i_Length = (int)Request.InputStream.Length;
-                byte[] b = new byte[i_Length];
-                if( Request.InputStream.Position != 0)
+                try
                 {
-                    Request.InputStream.Position = 0;
+                    int i_Length = (int)Request.InputStream.Length;
+                    byte[] b = new byte[i_Length];
+                    if( Request.InputStream.Position != 0)
+                    {
+                        Request.InputStream.Position = 0;
+                    }
+                    Request.InputStream.Read(b,0,i_Length);
+                    fs.Write(b, 0, i_Length);
                 }
-                Request.InputStream.Read(b,0,i_Length);
-                fs.Write(b, 0, i_Length);
-                fs.Close();
+                finally
+                {
+                    fs.Close();
+                }
             }
 
         }

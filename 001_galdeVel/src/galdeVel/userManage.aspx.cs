@@ -60,7 +60,7 @@ namespace galdeVel
             //------------------add user
             if (action == "adduser")
             {
-                string _password = Request.QueryString["password"];
+                string _password = Request.Form["password"];
                 
                 if (_password == null)
                 {
@@ -85,7 +85,7 @@ namespace galdeVel
             else if (action == "edit_user")
             {
                 string _newname = Request.QueryString["newname"];
-                string _newpassword = Request.QueryString["newpassword"];
+                string _newpassword = Request.Form["newpassword"];
                 if (_newpassword == null)
                 {
                     _newpassword = "";
