@@ -13,7 +13,7 @@ namespace galdeVel
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            uint nJobID;
+            uint nID;
             uint nResult;
             String szResult;
             String szExtra;
@@ -29,7 +29,7 @@ namespace galdeVel
             }
             try
             {
-                nJobID = UInt32.Parse(Page.Request.QueryString["id"]);
+                nID = UInt32.Parse(Page.Request.QueryString["id"]);
                 action = Page.Request.QueryString["action"];
             }
             catch
@@ -46,32 +46,32 @@ namespace galdeVel
             {
                 if (action == "getjobpath")
                 {
-                    nResult = archiveManager.GetArchiveDir(nJobID, out szExtra);
+                    nResult = archiveManager.GetArchiveDir(nID, out szExtra);
                     szResult = "status=" + nResult + "&value=" + szExtra;
                     Response.Write(szResult);
                 }
                 else if (action == "getimportjoblist")
                 {
-                    nResult = archiveManager.GetImportList(nJobID, out szExtra);
+                    nResult = archiveManager.GetImportList(nID, out szExtra);
                     szResult = "status=" + nResult + "&value=" + szExtra;
                     Response.Write(szResult);
                 }
                 else if (action == "import")
                 {
                     szExtra = Page.Request.QueryString["value"];
-                    nResult = archiveManager.ImportJobs(nJobID, szExtra);
+                    nResult = archiveManager.ImportJobs(nID, szExtra);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }
                 else if (action == "abortimport")
                 {
-                    nResult = archiveManager.AbortImport(nJobID);
+                    nResult = archiveManager.AbortImport(nID);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }
                 else if (action == "getimportprogress")
                 {
-                    nResult = archiveManager.GetImportProgress(nJobID, out nProgress);
+                    nResult = archiveManager.GetImportProgress(nID, out nProgress);
                     szResult = "status=" + nResult + "&value=" + nProgress;
                     Response.Write(szResult);
                 }
@@ -80,40 +80,40 @@ namespace galdeVel
                 {
                     UInt32 nQueueID;
                     nQueueID = UInt32.Parse(Page.Request.QueryString["queueid"]);
-                    nResult = archiveManager.GetExportList(nJobID, nQueueID, out szExtra);
+                    nResult = archiveManager.GetExportList(nID, nQueueID, out szExtra);
                     szResult = "status=" + nResult + "&value=" + szExtra;
                     Response.Write(szResult);
                 }
                 else if (action == "export")
                 {
                     szExtra = Page.Request.QueryString["value"];
-                    nResult = archiveManager.ExportJobs(nJobID, szExtra);
+                    nResult = archiveManager.ExportJobs(nID, szExtra);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }
                 else if (action == "abortexport")
                 {
-                    nResult = archiveManager.AbortExport(nJobID);
+                    nResult = archiveManager.AbortExport(nID);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }
                 else if (action == "getexportprogress")
                 {
-                    nResult = archiveManager.GetExportProgress(nJobID, out nProgress);
+                    nResult = archiveManager.GetExportProgress(nID, out nProgress);
                     szResult = "status=" + nResult + "&value=" + nProgress;
                     Response.Write(szResult);
                 }
 
                 else if (action == "deleteall")
                 {
-                    nResult = archiveManager.DeleteAllArchiveJobs(nJobID);
+                    nResult = archiveManager.DeleteAllArchiveJobs(nID);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }
                 else if (action == "delete")
                 {
                     szExtra = Page.Request.QueryString["value"];
-                    nResult = archiveManager.DeleteArchiveJobs(nJobID, szExtra);
+                    nResult = archiveManager.DeleteArchiveJobs(nID, szExtra);
                     szResult = "status=" + nResult;
                     Response.Write(szResult);
                 }

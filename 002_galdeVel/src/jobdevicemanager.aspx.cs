@@ -12,7 +12,7 @@ namespace galdeVel
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            uint nJobID;
+            uint nID;
             uint nResult;
             String action;
             uint nQueueID;
@@ -27,7 +27,7 @@ namespace galdeVel
             }
             try
             {
-                nJobID = UInt32.Parse(Page.Request.QueryString["id"]);
+                nID = UInt32.Parse(Page.Request.QueryString["id"]);
             }
             catch
             {
@@ -56,7 +56,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.OpenRipDevice(nJobID, nQueueID);
+                        nResult = jobDeviceManager.OpenRipDevice(nID, nQueueID);
                     }
                     catch
                     {
@@ -70,7 +70,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.OpenPrintDevice(nJobID, nQueueID);
+                        nResult = jobDeviceManager.OpenPrintDevice(nID, nQueueID);
                     }
                     catch
                     {
@@ -87,7 +87,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.CloseRipDevice(nJobID, nQueueID);
+                        nResult = jobDeviceManager.CloseRipDevice(nID, nQueueID);
                     }
                     catch
                     {
@@ -101,7 +101,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.ClosePrintDevice(nJobID, nQueueID);
+                        nResult = jobDeviceManager.ClosePrintDevice(nID, nQueueID);
                     }
                     catch
                     {
@@ -114,10 +114,10 @@ namespace galdeVel
             }
             else if (action == "abort")
             {
-                UInt32 nJobQueueID;
+                UInt32 nJobID;
                 try
                 {
-                    nJobQueueID = UInt32.Parse(Page.Request.QueryString["jobid"]);
+                    nJobID = UInt32.Parse(Page.Request.QueryString["jobid"]);
                 }
                 catch
                 {
@@ -129,7 +129,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.AboutRippingJob(nJobID, nQueueID, nJobQueueID);
+                        nResult = jobDeviceManager.AboutRippingJob(nID, nQueueID, nJobID);
                     }
                     catch
                     {
@@ -143,7 +143,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        nResult = jobDeviceManager.AboutPrintDevice(nJobID, nQueueID, nJobQueueID);
+                        nResult = jobDeviceManager.AboutPrintDevice(nID, nQueueID, nJobID);
                     }
                     catch
                     {

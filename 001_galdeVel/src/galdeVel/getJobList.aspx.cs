@@ -13,7 +13,7 @@ namespace galdeVel
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            uint status, deviceInstance, queueid;
+            uint status, id, queueid;
             String value;
             String _temp;
             Config cfg = new Config();
@@ -28,7 +28,7 @@ namespace galdeVel
 
             try
             {
-                deviceInstance = UInt32.Parse(Page.Request.QueryString["id"]);
+                id = UInt32.Parse(Page.Request.QueryString["id"]);
             }
             catch
             {
@@ -58,7 +58,7 @@ namespace galdeVel
 
             try
             {
-                status = obj.GetJobList(deviceInstance, queueid, out value);
+                status = obj.GetJobList(id, queueid, out value);
             }
             catch
             {

@@ -13,7 +13,7 @@ namespace galdeVel
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            uint status, deviceInstance, queueid, jobInstance;
+            uint status, id, queueid, jobInstance;
             string cmd;
             String _temp;
 
@@ -29,7 +29,7 @@ namespace galdeVel
 
             try
             {
-                deviceInstance = UInt32.Parse(Page.Request.QueryString["id"]);
+                id = UInt32.Parse(Page.Request.QueryString["id"]);
             }
             catch
             {
@@ -62,7 +62,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.OpenRipDevice(deviceInstance, queueid);
+                        status = obj.OpenRipDevice(id, queueid);
                     }
                     catch
                     {
@@ -77,7 +77,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.OpenPrintDevice(deviceInstance, queueid);
+                        status = obj.OpenPrintDevice(id, queueid);
                     }
                     catch
                     {
@@ -95,7 +95,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.CloseRipDevice(deviceInstance, queueid);
+                        status = obj.CloseRipDevice(id, queueid);
                     }
                     catch
                     {
@@ -109,7 +109,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.ClosePrintDevice(deviceInstance, queueid);
+                        status = obj.ClosePrintDevice(id, queueid);
                     }
                     catch
                     {
@@ -138,7 +138,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.AboutRippingJob(deviceInstance, queueid, jobInstance);
+                        status = obj.AboutRippingJob(id, queueid, jobInstance);
                     }
                     catch
                     {
@@ -152,7 +152,7 @@ namespace galdeVel
                 {
                     try
                     {
-                        status = obj.AboutPrintDevice(deviceInstance, queueid, jobInstance);
+                        status = obj.AboutPrintDevice(id, queueid, jobInstance);
                     }
                     catch
                     {

@@ -14,7 +14,7 @@ namespace galdeVel
         protected void Page_Load(object sender, EventArgs e)
         {
             uint status;
-            uint deviceInstance;
+            uint id;
             String _temp;
             string cmd, val;
             Config cfg = new Config();
@@ -28,7 +28,7 @@ namespace galdeVel
 
             try
             {
-                deviceInstance = UInt32.Parse(Page.Request.QueryString["id"]);
+                id = UInt32.Parse(Page.Request.QueryString["id"]);
                 cmd = Page.Request.QueryString["action"];
 
             }
