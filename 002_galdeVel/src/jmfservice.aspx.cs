@@ -177,11 +177,11 @@ namespace galdeVel {
             
             attribs = response_node.Attributes;
 
-            System.Xml.XmlNode attrib_tostamp;
+            System.Xml.XmlNode attrib_node;
             
-            attrib_tostamp = attribs.GetNamedItem("TimeStamp");
+            attrib_node = attribs.GetNamedItem("TimeStamp");
             
-            attrib_tostamp.Value = System.Xml.XmlConvert.ToString(System.DateTime.Now);
+            attrib_node.Value = System.Xml.XmlConvert.ToString(System.DateTime.Now);
 
             System.Net.IPHostEntry hostInfo;
             
@@ -189,9 +189,9 @@ namespace galdeVel {
             
             System.Net.IPAddress[] ip = hostInfo.AddressList;
             
-            attrib_tostamp = attribs.GetNamedItem("SenderID");
+            attrib_node = attribs.GetNamedItem("SenderID");
             
-            attrib_tostamp.Value = "KCPServer[" + ip[0].ToString() + "]";
+            attrib_node.Value = "KCPServer[" + ip[0].ToString() + "]";
 
             Response.Write(Response_document.OuterXml);
         }

@@ -380,8 +380,8 @@ namespace galdeVel
                         try
                         {
                             jobid = UInt32.Parse(Page.Request.QueryString["jobid"]);
-                            string userID = Request.QueryString["value"];
-                            ls = jmc.SetRipParam(id, jobid, queueid, userID);
+                            string value = Request.QueryString["value"];
+                            ls = jmc.SetRipParam(id, jobid, queueid, value);
                         }
                         catch
                         {
@@ -431,11 +431,11 @@ namespace galdeVel
                        Response.Write(mystr);
                        return;
                    }
-                   string userID = Request.QueryString["value"];
+                   string value = Request.QueryString["value"];
 
                     try
                     {
-                        ls = jmc.SetPrintParam(id, jobid, queueid, userID);
+                        ls = jmc.SetPrintParam(id, jobid, queueid, value);
                     }
                     catch
                     {

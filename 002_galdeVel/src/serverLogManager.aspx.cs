@@ -14,7 +14,7 @@ namespace galdeVel {
         {
             uint nid,rtnCode;
             
-            string QueryString,sRtnString;
+            string action,sRtnString;
 
             int nLogIndex;
 
@@ -37,7 +37,7 @@ namespace galdeVel {
 
                 nLogStep  = int.Parse(this.Page.Request.QueryString["logstep"]);
 
-                QueryString = Page.Request.QueryString["action"];
+                action = Page.Request.QueryString["action"];
 
             }
 
@@ -53,7 +53,7 @@ namespace galdeVel {
 
             rtnCode = info.SERVER_VALID_ACTION;
 
-            if (QueryString == "getjoblog")
+            if (action == "getjoblog")
             {
                 try
                 {
@@ -67,7 +67,7 @@ namespace galdeVel {
                     Response.Write("status=" + rtnCode);
                 }
             }
-            else if (QueryString == "getsystemlog")
+            else if (action == "getsystemlog")
             {
                 try
                 {

@@ -25,7 +25,7 @@ namespace galdeVel
                 Response.Write(szResult);
                 return;
             }
-            TemplateMClass jobDeviceManager = new TemplateMClass();
+            TemplateMClass templateManager = new TemplateMClass();
             String action = Request.QueryString["action"];
             szTplName = Request.QueryString["tplname"];
             try
@@ -44,7 +44,7 @@ namespace galdeVel
             {
                 try
                 {
-                    nResult = jobDeviceManager.GetTemplate(szTplName, out szValue);
+                    nResult = templateManager.GetTemplate(szTplName, out szValue);
                 }
                 catch
                 {
@@ -61,7 +61,7 @@ namespace galdeVel
                 szValue = Request.QueryString["value"];
                 try
                 {
-                    nResult = jobDeviceManager.AddTemplate(szValue);
+                    nResult = templateManager.AddTemplate(szValue);
                 }
                 catch
                 {
@@ -78,7 +78,7 @@ namespace galdeVel
                 szValue = Request.QueryString["value"];
                 try
                 {
-                    nResult = jobDeviceManager.ModifyTemplate(szTplName, szValue);
+                    nResult = templateManager.ModifyTemplate(szTplName, szValue);
                 }
                 catch
                 {
@@ -94,7 +94,7 @@ namespace galdeVel
             {
                 try
                 {
-                    nResult = jobDeviceManager.RemoveTemplate(szTplName);
+                    nResult = templateManager.RemoveTemplate(szTplName);
                 }
                 catch
                 {

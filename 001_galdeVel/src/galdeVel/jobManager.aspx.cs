@@ -38,7 +38,7 @@ public partial class jobManager : System.Web.UI.Page
 		catch {
 			string s = "status=" + Convert.ToString(c.UNKNOWN);
 			Response.Write(s);
-			return;;
+			return;
 		}
 
 		strAction = this.Page.Request.QueryString["action"];
@@ -51,7 +51,7 @@ public partial class jobManager : System.Web.UI.Page
 		{
 			string s = "status=" + Convert.ToString(c.UNKNOWN);
 			Response.Write(s);
-			return;;
+			return;
 		}
 
 		JobMClass jm = new JobMClass();
@@ -68,7 +68,7 @@ public partial class jobManager : System.Web.UI.Page
 			{
 				string s = "status=" + Convert.ToString(c.UNKNOWN);
 				Response.Write(s);
-				return;;
+				return;
 			}
 			string about;
 			try
@@ -211,7 +211,7 @@ public partial class jobManager : System.Web.UI.Page
 			catch {
 				string s = "status=" + Convert.ToString(c.UNKNOWN) ;
 				Response.Write(s);
-				return;;
+				return;
 			}
 			string szPreviewPath;
 			try
@@ -290,15 +290,15 @@ public partial class jobManager : System.Web.UI.Page
 		if (strAction == "screenpreview" )
 		{
 			string s_FilePath;
-			string sep3;
+			string rect;
 			try
 			{
 				jobID		= uint.Parse(this.Page.Request.QueryString["jobid"]);
 				uint    pageid	= uint.Parse(this.Page.Request.QueryString["pageid"]);
 				uint    sepid	= uint.Parse(this.Page.Request.QueryString["sepid"]);
-				sep3 = this.Page.Request.QueryString["rect"];
+				rect = this.Page.Request.QueryString["rect"];
 
-				ulRc = jm.ScreenPreView( ulID, jobID, ulQueueID, pageid, sepid, sep3, out s_FilePath );
+				ulRc = jm.ScreenPreView( ulID, jobID, ulQueueID, pageid, sepid, rect, out s_FilePath );
 			}
 			catch
 			{
@@ -357,12 +357,12 @@ public partial class jobManager : System.Web.UI.Page
 
 		if (strAction == "getripparam")
 		{
-			string jobIDs;
+			string strParams;
 			try
 			{
 				jobID = uint.Parse(this.Page.Request.QueryString["jobid"]);
 
-				ulRc = jm.GetRipParam( ulID, jobID, ulQueueID ,out jobIDs );
+				ulRc = jm.GetRipParam( ulID, jobID, ulQueueID ,out strParams );
 			}
 			catch
 			{
@@ -370,7 +370,7 @@ public partial class jobManager : System.Web.UI.Page
 				Response.Write(s);
 				return;
 			}
-			string temp =  "status=" + ulRc + "&value=" + jobIDs ;
+			string temp =  "status=" + ulRc + "&value=" + strParams ;
 			Response.Write(temp);
 			return;
 		}
@@ -397,7 +397,7 @@ public partial class jobManager : System.Web.UI.Page
 
 		if (strAction == "getprintparam")
 		{
-			string jobIDs;
+			string strParams;
 			try
 			{
 				jobID = uint.Parse(this.Page.Request.QueryString["jobid"]);
@@ -411,7 +411,7 @@ public partial class jobManager : System.Web.UI.Page
 
 			try
 			{
-				ulRc = jm.GetPrintParam( ulID, jobID, ulQueueID ,out jobIDs );
+				ulRc = jm.GetPrintParam( ulID, jobID, ulQueueID ,out strParams );
 			}
 			catch
 			{
@@ -419,7 +419,7 @@ public partial class jobManager : System.Web.UI.Page
 				Response.Write(s);
 				return;
 			}
-			string temp =  "status=" + ulRc + "&value=" + jobIDs ;
+			string temp =  "status=" + ulRc + "&value=" + strParams ;
 			Response.Write(temp);
 
 			return;
