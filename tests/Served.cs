@@ -32,7 +32,7 @@ namespace galdeVel.Tests
                     if (Get(probe).StartsWith("status="))
                         break;
                 }
-                catch (HttpRequestException) when (i < 60)
+                catch (AggregateException) when (i < 60)
                 {
                 }
                 Thread.Sleep(1000);
